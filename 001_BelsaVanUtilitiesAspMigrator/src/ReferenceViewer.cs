@@ -477,20 +477,26 @@ namespace BelsaVan.Utilities.AspMigrator
 			// The row state filter leaves out deleted and original-version rows, so each file
 			// appears once with its current values.
 			DataView					referencingView	= new DataView(_mainForm.reportTable, GetRowFilter(file.ReferencingFiles), sort, DataViewRowState.Added | DataViewRowState.ModifiedCurrent | DataViewRowState.Unchanged);
+			// The grids are read-only, so the views take no new rows; an empty view that allowed
+			// them would make the grid edit a row that is not there when it gets the focus.
+			referencingView.AllowNew				= false;
 			referencingFilesGrid.DataSource			= referencingView;
 			// The plural "s" is added only when the count is above 1, so both 0 and 1 read as
 			// singular, e.g. "0 referencing file.".
 			referencingFilesTab.ToolTipText			= referencingView.Count.ToString() + " referencing file" + (referencingView.Count > 1 ? "s" : "") + ".";
 
 			DataView					referencedView	= new DataView(_mainForm.reportTable, GetRowFilter(file.ReferencedFiles), sort, DataViewRowState.Added | DataViewRowState.ModifiedCurrent | DataViewRowState.Unchanged);
+			referencedView.AllowNew					= false;
 			referencedFilesGrid.DataSource			= referencedView;
 			referencedFilesTab.ToolTipText			= referencedView.Count.ToString() + " referenced file" + (referencedView.Count > 1 ? "s" : "") + ".";
 
 			DataView					includingView	= new DataView(_mainForm.reportTable, GetRowFilter(file.IncludingFiles), sort, DataViewRowState.Added | DataViewRowState.ModifiedCurrent | DataViewRowState.Unchanged);
+			includingView.AllowNew					= false;
 			includingFilesGrid.DataSource			= includingView;
 			includingFilesTab.ToolTipText			= includingView.Count.ToString() + " including file" + (includingView.Count > 1 ? "s" : "") + ".";
 														   
 			DataView					includedView	= new DataView(_mainForm.reportTable, GetRowFilter(file.IncludedFiles), sort, DataViewRowState.Added | DataViewRowState.ModifiedCurrent | DataViewRowState.Unchanged);
+			includedView.AllowNew					= false;
 			includedFilesGrid.DataSource			= includedView;
 			includedFilesTab.ToolTipText			= includedView.Count.ToString() + " included file" + (includedView.Count > 1 ? "s" : "") + ".";
 

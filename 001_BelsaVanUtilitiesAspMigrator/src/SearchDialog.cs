@@ -102,7 +102,7 @@ namespace BelsaVan.Utilities.AspMigrator
 			// 
 			this.searchUpButton.Location = new System.Drawing.Point(360, 13);
 			this.searchUpButton.Name = "searchUpButton";
-			this.searchUpButton.Size = new System.Drawing.Size(88, 20);
+			this.searchUpButton.Size = new System.Drawing.Size(88, 23);
 			this.searchUpButton.TabIndex = 2;
 			this.searchUpButton.Text = "Search Up";
 			this.searchUpButton.Click += new System.EventHandler(this.searchUpButton_Click);
@@ -111,7 +111,7 @@ namespace BelsaVan.Utilities.AspMigrator
 			// 
 			this.searchDownButton.Location = new System.Drawing.Point(360, 37);
 			this.searchDownButton.Name = "searchDownButton";
-			this.searchDownButton.Size = new System.Drawing.Size(88, 20);
+			this.searchDownButton.Size = new System.Drawing.Size(88, 23);
 			this.searchDownButton.TabIndex = 3;
 			this.searchDownButton.Text = "Search Down";
 			this.searchDownButton.Click += new System.EventHandler(this.searchDownButton_Click);
@@ -120,7 +120,7 @@ namespace BelsaVan.Utilities.AspMigrator
 			// 
 			this.selectAllButton.Location = new System.Drawing.Point(360, 61);
 			this.selectAllButton.Name = "selectAllButton";
-			this.selectAllButton.Size = new System.Drawing.Size(88, 20);
+			this.selectAllButton.Size = new System.Drawing.Size(88, 23);
 			this.selectAllButton.TabIndex = 4;
 			this.selectAllButton.Text = "Select All";
 			this.selectAllButton.Click += new System.EventHandler(this.selectAllButton_Click);
@@ -207,8 +207,9 @@ namespace BelsaVan.Utilities.AspMigrator
 				// Select All.
 				int col = reportGrid.CurrentCell.ColumnNumber;
 				int rowNum = _mainForm.reportTable.Rows.Count;
-				// CurrentRowIndex is -1 when the grid has no current row, so nothing is searched.
-				if( row < 0 )
+				// CurrentRowIndex is -1 when the grid has no current row, and Mono's grid gives 0
+				// for an empty report, so nothing is searched.
+				if( row < 0 || rowNum == 0 )
 				{
 					MessageBox.Show( this, "No file record exists for search." );
 					return;
@@ -292,7 +293,7 @@ namespace BelsaVan.Utilities.AspMigrator
 				int row = reportGrid.CurrentRowIndex;
 				int col = reportGrid.CurrentCell.ColumnNumber;
 				int rowNum = _mainForm.reportTable.Rows.Count;
-				if( row < 0 )
+				if( row < 0 || rowNum == 0 )
 				{
 					MessageBox.Show( this, "No file record exists for search." );
 					return;
@@ -369,7 +370,7 @@ namespace BelsaVan.Utilities.AspMigrator
 				int row = reportGrid.CurrentRowIndex;
 				int col = reportGrid.CurrentCell.ColumnNumber;
 				int rowNum = _mainForm.reportTable.Rows.Count;
-				if( row < 0 )
+				if( row < 0 || rowNum == 0 )
 				{
 					MessageBox.Show( this, "No file record exists for search." );
 					return;

@@ -136,7 +136,8 @@ public sealed class LaserRegex
 
         // Style and script blocks come before the plain tag alternatives so that the whole block,
         // body included, is taken as one match. \k<tag> makes the end tag match the name that was
-        // opened.
+        // opened. Comments come before directives, whose name would otherwise take the "--" of a
+        // comment.
         string style_block = @"(?<Style_Block>(?<begin>\<(?<tag>style)(?:\s+" + argument + @")*\s*(?:/)?\>)(?<body>[\s\S]*?)(?<end>\</\k<tag>\>))";
         string script_block = @"(?<Script_Block>(?<begin>\<(?<tag>script)(?:\s+" + argument + @")*\s*(?:/)?\>)(?<body>[\s\S]*?)(?<end>\</\k<tag>\>))";
 
@@ -145,7 +146,7 @@ public sealed class LaserRegex
         string xml_Literal = @"(?<XML_Literal>(?:(?<blank>[ ]+)|[^ \<\>])+)";
 
         string pattern = @"(?#Copyright 2005, Sam Carter. Parse HTML/XHTML Tags and String Literals.)" +
-                         @"(?:" + style_block + "|" + script_block + "|" + directive + "|" + comment + "|" + 
+                         @"(?:" + style_block + "|" + script_block + "|" + comment + "|" + directive + "|" + 
                             beginning_tag + "|" + ending_tag + "|" + cdata_section + "|" + xml_Literal + @")";
 
         return pattern;
@@ -283,7 +284,7 @@ public sealed class LaserRegex
     public static Regex AspInlineCode = new Regex(@"\<%(?<inline_code>[\s\S]*?)%\>", RegexOptions.IgnoreCase | RegexOptions.Compiled);
     // C# 字符常量 转义字符部分
     [RegexMemberAttribute()]
-    public static Regex CharacterEscape = new Regex(@"\\[^n]|\\0\d{1,3}|\\x{1,2}|\\c\w|\\u{1,4}", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+    public static Regex CharacterEscape = new Regex(@"\\[^\n]|\\0\d{1,3}|\\x[0-9a-f]{1,2}|\\c\w|\\u[0-9a-f]{1,4}", RegexOptions.IgnoreCase | RegexOptions.Compiled);
     // ASP 包含指令
     [RegexMemberAttribute()]
     public static Regex ServerSideIncludeDirective = new Regex(@"\<!--\s*?\#include\s+(?:file|virtual)\s*=\s*(?:(?<delimiter>""|')(?<root_relative_url>/[\w\-%/\.\(\)\#\?=&\s]*)\k<delimiter>|(?<root_relative_url>/[\w\-%/\.\(\)\#\?=&]*)\s|(?<delimiter>""|')(?<document_relative_url>[\w\-%\.\(\)\#\?][\w\-%/\.\(\)\#\?=&\s]*)\k<delimiter>|(?<document_relative_url>[\w\-%\.\(\)\#\?][\w\-%/\.\(\)\#\?=&]*)\s)\s*?--\>", RegexOptions.IgnoreCase | RegexOptions.Compiled);
