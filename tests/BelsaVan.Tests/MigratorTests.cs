@@ -99,11 +99,15 @@ namespace BelsaVan.Tests
 		{
 			_form.migrator.Scan(_site);
 			RenameAboutAndMoveHeader();
+			_form.reportTable.Rows[2][_form.fileExtensionColumn] = ".aspx";
+			_form.reportTable.Rows[3][_form.directoryNameColumn] = _site + "img" + Path.DirectorySeparatorChar;
 
-			// detail.asp, style.css and logo.gif have neither a new path nor new text.
-			Assert.Equal(4, _form.migrator.Migrate());
+			// Only style.css has neither a new path nor new text.
+			Assert.Equal(6, _form.migrator.Migrate());
 
-			Assert.Equal(Site.Home.Replace("inc/header", "includes/header").Replace("about.asp?", "about.aspx?"), Read("default.asp"));
+			Assert.Equal(Site.Home.Replace("inc/header", "includes/header").Replace("about.asp?", "about.aspx?")
+				.Replace("detail.asp?id=<%=id%>", "detail.aspx?id=<%=id%>").Replace("images/logo", "img/logo"), Read("default.asp"));
+			Assert.Equal(new byte[] {0x47, 0x49, 0x46, 0xff, 0x00}, File.ReadAllBytes(_site + "img/logo.gif"));
 			Assert.Equal(Site.Latin1.GetBytes(Site.About.Replace("Default", "default")), File.ReadAllBytes(_site + "about.aspx"));
 			Assert.Equal(Site.Utf8.GetBytes(Site.Page.Replace("/inc/", "/includes/")), File.ReadAllBytes(_site + "sub/page.htm"));
 			Assert.Equal(Site.Header, Read("includes/header.inc"));
