@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
@@ -10,22 +9,13 @@ using Xunit;
 
 namespace BelsaVan.Tests
 {
-	public class FormTests : IDisposable
+	public class FormTests : SiteTests
 	{
-		private readonly string _site = Site.Create();
-		private readonly MainForm _form = new MainForm();
-
 		public FormTests()
 		{
 			_form.Show();
 			Site.Find<TextBox>(_form, "siteFolderText").Text = _site;
 			Site.Find<Button>(_form, "scanButton").PerformClick();
-		}
-
-		public void Dispose()
-		{
-			_form.Dispose();
-			Directory.Delete(_site, true);
 		}
 
 		[Fact]

@@ -9,17 +9,8 @@ using Xunit;
 
 namespace BelsaVan.Tests
 {
-	public class MigratorTests : IDisposable
+	public class MigratorTests : SiteTests
 	{
-		private readonly string _site = Site.Create();
-		private readonly MainForm _form = new MainForm();
-
-		public void Dispose()
-		{
-			_form.Dispose();
-			Directory.Delete(_site, true);
-		}
-
 		private MainForm.FileRecord Record(string path)
 		{
 			return _form.migrator.GetExistingFileRecord(_site + path);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
+using BelsaVan.Utilities.AspMigrator;
 
 namespace BelsaVan.Tests
 {
@@ -42,6 +43,21 @@ namespace BelsaVan.Tests
 		public static T Find<T>(Control parent, string name) where T : Control
 		{
 			return (T)parent.Controls.Find(name, true)[0];
+		}
+	}
+
+	/// <summary>
+	/// A test over a new site and a main form of its own, both removed afterwards.
+	/// </summary>
+	public abstract class SiteTests : IDisposable
+	{
+		protected readonly string _site = Site.Create();
+		protected readonly MainForm _form = new MainForm();
+
+		public void Dispose()
+		{
+			_form.Dispose();
+			Directory.Delete(_site, true);
 		}
 	}
 }
