@@ -222,15 +222,6 @@ namespace BelsaVan.Utilities.AspMigrator
 
 		#endregion
 
-		#region Public Methods
-
-		public DialogResult ConfirmReplacement(string existingFile, string replacementFile)
-		{
-			return replacementConfirmDialog.ShowReplacementConfirmation(this, existingFile, replacementFile);
-		}
-
-		#endregion
-
 		#region Event Handlers
 
 		private void scanButton_Click(object sender, System.EventArgs e)

@@ -98,7 +98,7 @@ namespace BelsaVan.Utilities.AspMigrator
 					// leaves it and goes on to the next file.
 					DialogResult		answer		= DialogResult.Retry;
 					while (answer == DialogResult.Retry && File.Exists(file.FilePath))
-						answer = _mainForm.ConfirmReplacement(file.FilePath, file.OriginalFilePath);
+						answer = _mainForm.replacementConfirmDialog.ShowReplacementConfirmation(_mainForm, file.FilePath, file.OriginalFilePath);
 					if (answer == DialogResult.No)
 						continue;
 				}
