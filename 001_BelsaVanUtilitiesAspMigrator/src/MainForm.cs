@@ -254,7 +254,7 @@ namespace BelsaVan.Utilities.AspMigrator
 		private void migrateButton_Click(object sender, System.EventArgs e)
 		{
 			int					count				= migrator.Migrate();
-			MessageBox.Show(this, count.ToString() + " file" + (count > 1 ? "s" : "") + " written.");
+			MessageBox.Show(this, count.ToString() + " file" + (count != 1 ? "s" : "") + " written.");
 		}
 
 		#endregion
