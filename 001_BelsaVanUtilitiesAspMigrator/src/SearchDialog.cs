@@ -191,14 +191,23 @@ namespace BelsaVan.Utilities.AspMigrator
 				bool useRegularExpression = regularExpressionCheck.Checked;
 				bool matchCase            = matchCaseCheck.Checked;
 				Regex regex = null;
-				// A keyword that is not a valid pattern makes the Regex constructor throw
-				// ArgumentException, which this handler does not catch.
-				if( useRegularExpression )
+				// A keyword that is not a valid pattern is reported, and focus returns to the combo
+				// box.
+				try
 				{
-					if( matchCase )
-						regex = new Regex( keyword, RegexOptions.Compiled );
-					else
-						regex = new Regex( keyword, RegexOptions.Compiled | RegexOptions.IgnoreCase );
+					if( useRegularExpression )
+					{
+						if( matchCase )
+							regex = new Regex( keyword, RegexOptions.Compiled );
+						else
+							regex = new Regex( keyword, RegexOptions.Compiled | RegexOptions.IgnoreCase );
+					}
+				}
+				catch( ArgumentException ex )
+				{
+					MessageBox.Show( this, ex.Message );
+					keywordCombo.Select();
+					return;
 				}
 
 				DataGrid reportGrid = _mainForm.reportGrid;
@@ -281,12 +290,21 @@ namespace BelsaVan.Utilities.AspMigrator
 				bool useRegularExpression = regularExpressionCheck.Checked;
 				bool matchCase            = matchCaseCheck.Checked;
 				Regex regex = null;
-				if( useRegularExpression )
+				try
 				{
-					if( matchCase )
-						regex = new Regex( keyword, RegexOptions.Compiled );
-					else
-						regex = new Regex( keyword, RegexOptions.Compiled | RegexOptions.IgnoreCase );
+					if( useRegularExpression )
+					{
+						if( matchCase )
+							regex = new Regex( keyword, RegexOptions.Compiled );
+						else
+							regex = new Regex( keyword, RegexOptions.Compiled | RegexOptions.IgnoreCase );
+					}
+				}
+				catch( ArgumentException ex )
+				{
+					MessageBox.Show( this, ex.Message );
+					keywordCombo.Select();
+					return;
 				}
 
 				DataGrid reportGrid = _mainForm.reportGrid;
@@ -358,12 +376,21 @@ namespace BelsaVan.Utilities.AspMigrator
 				bool useRegularExpression = regularExpressionCheck.Checked;
 				bool matchCase            = matchCaseCheck.Checked;
 				Regex regex = null;
-				if( useRegularExpression )
+				try
 				{
-					if( matchCase )
-						regex = new Regex( keyword, RegexOptions.Compiled );
-					else
-						regex = new Regex( keyword, RegexOptions.Compiled | RegexOptions.IgnoreCase );
+					if( useRegularExpression )
+					{
+						if( matchCase )
+							regex = new Regex( keyword, RegexOptions.Compiled );
+						else
+							regex = new Regex( keyword, RegexOptions.Compiled | RegexOptions.IgnoreCase );
+					}
+				}
+				catch( ArgumentException ex )
+				{
+					MessageBox.Show( this, ex.Message );
+					keywordCombo.Select();
+					return;
 				}
 
 				DataGrid reportGrid = _mainForm.reportGrid;

@@ -39,6 +39,18 @@ namespace BelsaVan.Tests
 			Site.Find<Button>(search, "selectAllButton").PerformClick();
 			Assert.Equal(new[] {1, 2}, Enumerable.Range(0, 7).Where(grid.IsSelected));
 			Assert.Equal(new object[] {"^d", "DE"}, Site.Find<ComboBox>(search, "keywordCombo").Items.Cast<object>());
+
+			// A pattern that does not parse is shown in a message box, and the current cell stays.
+			Form shown = null;
+			_form.BeginInvoke(new MethodInvoker(delegate
+			{
+				shown = Application.OpenForms.Cast<Form>().Last();
+				shown.Close();
+			}));
+			Site.Find<ComboBox>(search, "keywordCombo").Text = "a(b";
+			down.PerformClick();
+			Assert.Contains("MessageBox", shown.GetType().Name);
+			Assert.Equal(new DataGridCell(4, 2), grid.CurrentCell);
 			search.Hide();
 		}
 
