@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 
 namespace BelsaVan.Library.Common
 {
@@ -47,11 +48,17 @@ namespace BelsaVan.Library.Common
 			if (array1.Length != array2.Length)
 				return false;
 
+			for (int d = 0; d < array1.Rank; d++)
+				if (array1.Rank != array2.Rank || array1.GetLength (d) != array2.GetLength (d))
+					return false;
+
 			// Slots are compared with Object.Equals first; only when that fails are they retried
-			// as nested arrays, so jagged arrays compare by content rather than by reference.
-			for (int n = 0; n < array1.Length; n++)
-				if (!Object.Equals (array1.GetValue(n), array2.GetValue(n)))
-					if (!ArrayHelper.EqualArray (array1.GetValue (n) as Array, array2.GetValue (n) as Array))
+			// as nested arrays, so jagged arrays compare by content rather than by reference. The
+			// enumerators go through every slot of a multi-dimensional array, row by row.
+			IEnumerator slots1 = array1.GetEnumerator (), slots2 = array2.GetEnumerator ();
+			while (slots1.MoveNext () && slots2.MoveNext ())
+				if (!Object.Equals (slots1.Current, slots2.Current))
+					if (!ArrayHelper.EqualArray (slots1.Current as Array, slots2.Current as Array))
 						return false;
 
 			return true;
@@ -71,11 +78,13 @@ namespace BelsaVan.Library.Common
 			System.Text.StringBuilder builder = new System.Text.StringBuilder (567);
 			builder.Append ("{");
 			// Nested arrays recurse, so {1, {2, 3}} prints as "{1, {2, 3}}". An empty array prints
-			// as "{}".
+			// as "{}", and a multi-dimensional one lists its slots row by row.
+			IEnumerator slots = array.GetEnumerator ();
 			for (int n = 0; n < array.Length; n++) {
 				if (n > 0)
 					builder.Append (", ");
-				object slot = array.GetValue(n);
+				slots.MoveNext ();
+				object slot = slots.Current;
 				if (slot == null)
 					builder.Append ("[null]");
 				else if (slot is Array)

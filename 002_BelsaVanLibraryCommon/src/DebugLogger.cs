@@ -134,18 +134,16 @@ namespace BelsaVan.Library.Common
 					}
 				}
 				else {
-					// Only enough of the oldest text is removed to make room. For example, with a
-					// buffer of 13140 characters, output of 20 and BufferSize 13149, clearSize is
-					// 11.
-					int clearSize=_outputBuffer.Length+output.Length-DebugLogger.BufferSize;
+					// Only enough of the oldest text is removed to make room, and never more than the
+					// buffer holds. For example, with a buffer of 13140 characters, output of 20 and
+					// BufferSize 13149, clearSize is 11.
+					int clearSize=Math.Min(_outputBuffer.Length,_outputBuffer.Length+output.Length-DebugLogger.BufferSize);
 					if(DebugLogger.AutoLog) {
 						// The trimmed head is logged before Remove runs, so none of it is lost
 						// when AutoLog is on.
 						string logStr=_outputBuffer.ToString().Substring(0,clearSize);
 						DebugLogger.Log(logStr);
 					}
-                    // If the output alone exceeds BufferSize, clearSize is larger than the buffer
-                    // length and this call throws.
                     _outputBuffer.Remove(0,clearSize);
 				}
 			}

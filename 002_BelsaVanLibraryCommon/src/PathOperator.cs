@@ -23,12 +23,12 @@ namespace BelsaVan.Library.Common
 		///<returns>Return true if the path is a relative path, otherwise return false.</returns>
 		public static bool IsRelativePath (string path)
 		{
-			// The checks use "> 0", so a marker at index 0 does not count. A leading UNC
-			// "\\server" therefore still tests as relative.
+			// The drive and scheme checks use "> 0", so those markers at index 0 do not count; a
+			// leading UNC "\\server" does.
 			if (path.IndexOf (":\\") > 0)
 				return false; //D:\dir1\dir2\
 
-			if (path.IndexOf ("\\\\") > 0)
+			if (path.IndexOf ("\\\\") >= 0)
 				return false; //\\ComputerName\Dir1\Dir2\
 
 			if (path.IndexOf ("://") > 0)

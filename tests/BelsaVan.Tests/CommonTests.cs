@@ -68,9 +68,12 @@ namespace BelsaVan.Tests
 			DebugLogger.Print("Z");
 			Assert.Equal("Z", DebugLogger.OutputBuffer);
 
-			// Trimming cannot make room for an output longer than the buffer.
+			// Trimming for an output longer than the buffer logs and drops all of the buffer.
+			DebugLogger.AutoLog = true;
 			DebugLogger.AutoClear = false;
-			Assert.Throws<ArgumentOutOfRangeException>(() => DebugLogger.Print(new string('y', 30)));
+			DebugLogger.Print(new string('y', 30));
+			Assert.Equal("\t\tabcd" + NL + "xxxZ", File.ReadAllText(log));
+			Assert.Equal(new string('y', 30), DebugLogger.OutputBuffer);
 
 			DebugLogger.BufferSize = 13149;
 			DebugLogger.AutoLog = true;
@@ -106,8 +109,7 @@ namespace BelsaVan.Tests
 			Assert.False(PathOperator.IsRelativePath(@"C:\site\a.asp"));
 			Assert.False(PathOperator.IsRelativePath("http://host/a.asp"));
 			Assert.False(PathOperator.IsRelativePath(@"a\\b"));
-			// Markers at index 0 do not count, so a leading UNC path tests as relative.
-			Assert.True(PathOperator.IsRelativePath(@"\\server\share"));
+			Assert.False(PathOperator.IsRelativePath(@"\\server\share"));
 
 			Assert.Equal(@"..\d", PathOperator.PathDifference(@"a\b\c", @"a\d"));
 			Assert.Equal("../subway/x.asp", PathOperator.PathDifference("/s/sub/p.asp", "/s/subway/x.asp"));
