@@ -29,8 +29,7 @@ namespace BelsaVan.Library.Common
 				return string.Empty;
 
 			string cutted;
-			// The search is ordinal/culture per String.IndexOf(string), which is culture-sensitive
-			// by default.
+			// String.IndexOf(string) searches with the current culture.
 			int index = buffer.IndexOf (flag);
 			if (index >= 0) {
 				cutted = buffer.Substring (0,index);
@@ -237,13 +236,12 @@ namespace BelsaVan.Library.Common
 		/// <returns>The string after transferred.</returns>
 		public static string ScriptStrEncode (string s)
 		{
-			string ss = s;
 			// Backslashes are doubled first, so the backslashes added for quotes in the next steps
 			// are not doubled again.
-			ss = ss.Replace ("\\","\\\\");
-			ss = ss.Replace ("\"","\\\"");
-			ss = ss.Replace ("'","\\'");
-			return ss;
+			s = s.Replace ("\\","\\\\");
+			s = s.Replace ("\"","\\\"");
+			s = s.Replace ("'","\\'");
+			return s;
 		}
 
 		/// <summary>
@@ -253,13 +251,12 @@ namespace BelsaVan.Library.Common
 		/// <returns>The string after transferred.</returns>
 		public static string ScriptStrDecode (string s)
 		{
-			string ss = s;
 			// Decoding runs sequential replaces rather than one scan, so some inputs do not
 			// round-trip exactly with the encoder.
-			ss = ss.Replace ("\\\\","\\");
-			ss = ss.Replace ("\\\"","\"");
-			ss = ss.Replace ("\\'","'");
-			return ss;
+			s = s.Replace ("\\\\","\\");
+			s = s.Replace ("\\\"","\"");
+			s = s.Replace ("\\'","'");
+			return s;
 		}
 
 		/// <summary>
